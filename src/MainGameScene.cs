@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DynamicText;
 
 using ValnoNor;
 using ValnoNor.Base;

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ValnoNor.Base;
-using ValnoNor.Input;
 using ValnoNor.Utils;
-using ValnoNor.Menu;
 
 /// <summary>
 /// Horizontal strip of SB_CarouselDataItem components parented under a child named "Content";

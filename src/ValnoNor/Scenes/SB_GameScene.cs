@@ -454,15 +454,15 @@ namespace ValnoNor.Scenes
                     log("A popup was closed.. _userPausedGame: " + _userPausedGame);
                     break;
 
-                case Popups.SB_GatingPopup.GATING_PARENTS_AREA:
+                case Popups.SB_GamePausedPopup.OPTION_PARENTS_AREA:
                     ShowPopup(SB_Globals.POPUP_GATING);
                     break;
 
-                case Popups.SB_GameOverPopup.HOW_TO_PLAY_OPTION:
+                case Popups.SB_GamePausedPopup.OPTION_HOW_TO_PLAY:
                     ShowPopup(SB_Globals.POPUP_HELP, _gameHelpPopupVO);
                     break;
 
-                case SB_GameOverPopup.MENU_OPTION:
+                case SB_GameOverPopup.OPTION_MENU:
                     LoadScene("Title");
                     break;
 

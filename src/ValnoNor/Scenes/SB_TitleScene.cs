@@ -2,17 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValnoNor.Base;
 using ValnoNor.Controls;
-using ValnoNor._Audio;
 using ValnoNor.Data;
 using ValnoNor.Popups;
-using ValnoNor.SceneManagement;
 using ValnoNor.Scenes.Title;
 using ValnoNor.User;
 using ValnoNor.Games.Common.VO;
 using ValnoNor.Appstore;
 using ValnoNor.Utils;
 using ValnoNor.History;
-using ValnoNor.Analytics;
 using ValnoNor.Scenes.Intro;
 
 namespace ValnoNor.Scenes

@@ -3,7 +3,6 @@ using ValnoNor.Base;
 using ValnoNor.Utils;
 using ValnoNor.Sound;
 using ValnoNor.UI.Carousel;
-using ValnoNor.Games.Common.Basic;
 using ValnoNor.Games.Common.Sprites;
 
 namespace ValnoNor.UI

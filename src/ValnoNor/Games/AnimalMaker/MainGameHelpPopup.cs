@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValnoNor.CustomSprite;
 using ValnoNor.Games.Common;
 using ValnoNor.Controls;
 using ValnoNor.Sound;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using ValnoNor.Data;
 using ValnoNor.Sound;
-using ValnoNor.Social;
 using ValnoNor.Games.Common.Sprites;
 using ValnoNor.Utils;
 namespace ValnoNor.Scenes.Title
