@@ -98,6 +98,9 @@ namespace UnityEngine
         public static void Release() { _pointerDown = false; }
         public static void Type(string text) { _typed += text; }
 
+        /// <summary>The objects at the top of the scene, in the order they were made.</summary>
+        public static GameObject[] Roots() => objects.Where(go => go.transform.parent == null).ToArray();
+
         public static void Run(float seconds)
         {
             int frames = (int)Math.Round(seconds / STEP);
