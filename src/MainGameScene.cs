@@ -384,7 +384,7 @@ public class MainGameScene : SB_GameScene
 		GameDataVO vo = SB_UserProfileManager.instance.CurrentProfile.gameData[_currentLevel];
 		if(vo.userContent != null && vo.userContent.GetValue("highscore") != null)
 		{
-			_highscore = int.Parse((string)vo.userContent.GetValue("highscore"));
+			_highscore = int.Parse(vo.userContent.GetValue("highscore").ToString());
 		}
         
 		string voToPlay = string.Empty;
@@ -441,7 +441,7 @@ public class MainGameScene : SB_GameScene
     
     private void PlayIdleVO()
     {
-        int idleNum = UnityEngine.Random.Range(0, IDLE_VOICE.Count-1);
+        int idleNum = UnityEngine.Random.Range(0, IDLE_VOICE.Count);
         SB_SoundManager.instance.PlayVoiceIfNotPlaying((string)IDLE_VOICE[idleNum], 1f);
     }
     

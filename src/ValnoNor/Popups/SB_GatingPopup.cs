@@ -171,9 +171,9 @@ namespace ValnoNor.Popups
 			numbers.Add(8);
 			numbers.Add(9);
 			
-			// Random.Range(int, int) excludes its maximum, so with Count - 1 as the bound the
-			// index is 0..3.
-			int rando = (int)UnityEngine.Random.Range(0, numbers.Count - 1);
+			// Random.Range(int, int) excludes its maximum, so with Count as the bound the index
+			// is 0..4.
+			int rando = (int)UnityEngine.Random.Range(0, numbers.Count);
 			_sum = (int)numbers[rando];
 			// The integer Range also excludes 9, so _num2 is 2..8.
 			_num2 = (int)UnityEngine.Random.Range(2, 9);
