@@ -5,6 +5,8 @@ using ValnoNor.Controls;
 using ValnoNor.Scenes;
 using ValnoNor.Scenes.Intro;
 using ValnoNor.Scenes.Title;
+using ValnoNor.UI;
+using ValnoNor.UI.Carousel;
 using static Player.Build;
 
 namespace Player
@@ -23,6 +25,7 @@ namespace Player
             EngineLoop.RegisterScene("MainMenu", MainMenu);
             EngineLoop.RegisterScene("ProfileNaming", ProfileNaming);
             EngineLoop.RegisterScene("Help", Help);
+            EngineLoop.RegisterScene("Carousels", Carousels);
             foreach (string empty in new[] { "ParentsArea", "ProfileSelection", "ProfilePic" })
             {
                 string name = empty;
@@ -161,6 +164,29 @@ namespace Player
             Obj("help_holder", root, 0, 0, -1);
             Button("prev_btn", root, -450, 0);
             Button("next_btn", root, 450, 0);
+        }
+
+        /// <summary>The carousel library's example: a strip of each kind and a draggable item.</summary>
+        static void Carousels()
+        {
+            GameObject root = Obj("Carousels");
+
+            GameObject strip = Obj("BaseCarousel", root, 0, 250);
+            strip.AddComponent<SB_BaseCarousel>();
+            Obj("Content", strip);
+            Obj("CarouselBounds", strip).transform.localScale = new Vector3(1, 120, 1);
+
+            GameObject carousel = Obj("Carousel", root, 0, 50);
+            Obj("Content", carousel);
+            carousel.AddComponent<SB_Carousel>().box_collider = Collider(carousel, 1, 1);
+
+            Obj("Carousel2", root, 0, -150).AddComponent<SB_Carousel2>();
+
+            GameObject draggable = Sprite("Draggable", root, "draggable", 0, -300);
+            Collider(draggable, 64, 64);
+            draggable.AddComponent<SB_DraggableContentItem>().SpriteName = "draggable";
+
+            Obj("Example", root).AddComponent<CarouselExample>();
         }
 
         /// <summary>The loading screen a scene shows while the next one loads; hidden until then.</summary>
