@@ -63,7 +63,5 @@ namespace Player
             field.text = text;
             return field;
         }
-
-        public static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
     }
 }

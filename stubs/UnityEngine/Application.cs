@@ -37,8 +37,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(GameObject));
-
         public static Object Load(string path, Type type)
         {
             if (type == typeof(AudioClip)) return new AudioClip { name = path };

@@ -8,7 +8,7 @@ namespace UnityEngine
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset = Vector2.zero;
+        public Vector2 offset;
 
         /// <summary>The old name of offset.</summary>
         public Vector2 center { get { return offset; } set { offset = value; } }

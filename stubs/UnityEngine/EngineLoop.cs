@@ -67,7 +67,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds objects whose Awake waits until all of them, with their inspector values, exist.</summary>
-        public static void Build(Action build)
+        static void Build(Action build)
         {
             _deferring++;
             try { build(); }
