@@ -85,7 +85,7 @@ namespace Player
             GameObject.Find(path) ?? throw new ArgumentException("no active object at " + path);
 
         /// <summary>The middle of the object's collider, or its position.</summary>
-        static Vector3 PointOf(GameObject go)
+        public static Vector3 PointOf(GameObject go)
         {
             BoxCollider2D box = go.GetComponent<BoxCollider2D>();
             return box != null ? box.bounds.center : go.transform.position;

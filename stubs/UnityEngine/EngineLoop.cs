@@ -82,8 +82,8 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             pendingLevel = null;
-            foreach (GameObject go in objects.ToArray())
-                if (go.transform.parent == null && !go.kept) DestroyNow(go);
+            foreach (GameObject go in Roots())
+                if (!go.kept) DestroyNow(go);
             FlushDestroyed();
             Application.loadedLevelName = name;
             if (_scenes.TryGetValue(name, out Action build)) Build(build);
@@ -141,8 +141,7 @@ namespace UnityEngine
         {
             foreach (Behaviour b in LiveBehaviours())
                 if (b.awoken && !b.destroyed) Send(b, "OnApplicationQuit");
-            foreach (GameObject go in objects.ToArray())
-                if (go.transform.parent == null) DestroyNow(go);
+            foreach (GameObject go in Roots()) DestroyNow(go);
             FlushDestroyed();
             PlayerPrefs.Save();
         }

@@ -9,19 +9,6 @@ namespace Game.Tests
 {
     public class CarouselTests : GameTest
     {
-        static void Drag(float x, float y, float dx, float dy, int frames)
-        {
-            EngineLoop.Press(x, y);
-            EngineLoop.Step();
-            for (int i = 1; i <= frames; i++)
-            {
-                EngineLoop.Move(x + dx * i / frames, y + dy * i / frames);
-                EngineLoop.Step();
-            }
-            EngineLoop.Release();
-            EngineLoop.Step();
-        }
-
         SB_BaseCarousel Strip(out Transform content)
         {
             Load("Carousels");

@@ -172,17 +172,18 @@ namespace Game.Tests
         {
             Open("Title");
             MethodInfo select = typeof(IntroGruffalo).GetMethod("SelectRandomState", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo selectMouse = typeof(MouseAnimator).GetMethod("SelectRandomState", BindingFlags.Instance | BindingFlags.NonPublic);
             IntroGruffalo gruffalo = Find<IntroGruffalo>("Title/Gruffalo");
             MouseAnimator mouse = Find<MouseAnimator>("Title/Mouse");
             for (int i = 0; i < 2; i++)
             {
                 select.Invoke(gruffalo, null);
                 Assert.Contains(State(gruffalo), new[] { IntroGruffalo.STATE_IDLE, IntroGruffalo.STATE_LOOK_RIGHT });
-                typeof(MouseAnimator).GetMethod("SelectRandomState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mouse, null);
+                selectMouse.Invoke(mouse, null);
                 Assert.False(Find<Renderer>("Mouse/mouseBlink").enabled);
             }
             select.Invoke(gruffalo, null);
-            typeof(MouseAnimator).GetMethod("SelectRandomState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mouse, null);
+            selectMouse.Invoke(mouse, null);
             Assert.True(Find<tk2dSpriteAnimator>("head/blink").IsPlaying("blink"));
             Assert.True(Find<Renderer>("Mouse/mouseBlink").enabled);
             Wait(0.6f);

@@ -14,15 +14,7 @@ namespace Game.Tests
 {
     public class TreeGameTests : GameTest
     {
-        static void Drag(Vector3 from, Vector3 to)
-        {
-            EngineLoop.Press(from.x, from.y);
-            EngineLoop.Step();
-            EngineLoop.Move(to.x, to.y);
-            EngineLoop.Step();
-            EngineLoop.Release();
-            EngineLoop.Step();
-        }
+        static void Drag(Vector3 from, Vector3 to) => Drag(from.x, from.y, to.x - from.x, to.y - from.y);
 
         static Vector3 Middle(GameObject go) => go.GetComponent<BoxCollider2D>().bounds.center;
 
