@@ -8,7 +8,8 @@ namespace Player
 {
     /// <summary>
     /// The example of the carousel library, which no scene of the game uses: fills each carousel of the
-    /// Carousels scene with a few blank items once the carousels have started.
+    /// Carousels scene with a few blank items once the carousels have started, and prints a line for each item
+    /// event of the carousels and the draggable item: the control, the event and the item's name.
     /// </summary>
     public class CarouselExample : MonoBehaviour
     {
@@ -23,7 +24,10 @@ namespace Player
                 item.AddComponent<SB_CarouselDataItem>().objectRef = "sticker_" + i;
                 dataItems.Add(item);
             }
-            transform.parent.Find("BaseCarousel").GetComponent<SB_BaseCarousel>().SetupItems(dataItems);
+            SB_BaseCarousel baseCarousel = transform.parent.Find("BaseCarousel").GetComponent<SB_BaseCarousel>();
+            baseCarousel.SetupItems(dataItems);
+            baseCarousel.OnSelectItem += item => Print("BaseCarousel", "OnSelectItem", item.name);
+            baseCarousel.OnDragItem += item => Print("BaseCarousel", "OnDragItem", item.name);
 
             List<GameObject> items = new List<GameObject>();
             for (int i = 0; i < ITEMS - 3; i++)
@@ -35,11 +39,28 @@ namespace Player
                 carouselItem.unlocked = true;
                 items.Add(item);
             }
-            transform.parent.Find("Carousel").GetComponent<SB_Carousel>().Setup(items);
+            SB_Carousel carousel = transform.parent.Find("Carousel").GetComponent<SB_Carousel>();
+            carousel.Setup(items);
+            carousel.OnSelectItem += item => Print("Carousel", "OnSelectItem", item.name);
+            carousel.OnDragItem += item => Print("Carousel", "OnDragItem", item.name);
+            carousel.OnSelectDuplicateItem += item => Print("Carousel", "OnSelectDuplicateItem", item.name);
 
             List<ICarouselItem2> items2 = new List<ICarouselItem2>();
             for (int i = 0; i < ITEMS; i++) items2.Add(Item2("carousel/material/" + (i + 1)));
-            transform.parent.Find("Carousel2").GetComponent<SB_Carousel2>().Setup(items2);
+            SB_Carousel2 carousel2 = transform.parent.Find("Carousel2").GetComponent<SB_Carousel2>();
+            carousel2.Setup(items2);
+            carousel2.OnItemClicked += (control, item, eventType) => Print("Carousel2", "OnItemClicked", item.gameObject.name);
+            carousel2.OnItemDragging += (control, item, eventType) => Print("Carousel2", "OnItemDragging", item.gameObject.name);
+            carousel2.OnItemReleased += (control, item, eventType) => Print("Carousel2", "OnItemReleased", item.gameObject.name);
+
+            SB_DraggableContentItem draggable = transform.parent.Find("Draggable").GetComponent<SB_DraggableContentItem>();
+            draggable.OnPress += item => Print("Draggable", "OnPress", item.name);
+            draggable.OnRelease += item => Print("Draggable", "OnRelease", item.name);
+        }
+
+        static void Print(string control, string eventName, string itemName)
+        {
+            print("[example] " + control + " " + eventName + " " + itemName);
         }
 
         public static ICarouselItem2 Item2(string sprite)
