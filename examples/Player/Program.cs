@@ -62,12 +62,15 @@ namespace Player
                 case "type":
                     EngineLoop.Type(line.Substring(5).Replace("\\b", "\b"));
                     EngineLoop.Step();
+                    EngineLoop.Step();
                     break;
                 case "wait":
                     EngineLoop.Run(Number(words[1]));
                     break;
                 case "send":
-                    Require(words[1]).SendMessage(words[2], words.Length > 3 ? words[3] : null);
+                    GameObject target = Require(words[1]);
+                    if (EngineLoop.ReceivesPublicly(target, words[2], words.Length > 3 ? 1 : 0)) target.SendMessage(words[2], words.Length > 3 ? words[3] : null);
+                    else Debug.LogError("SendMessage " + words[2] + " has no public receiver on " + target.name);
                     EngineLoop.Step();
                     break;
                 case "show":

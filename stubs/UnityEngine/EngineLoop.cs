@@ -240,6 +240,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Whether SendMessage reaches the object, and only through public methods, as clip and timeline events are.</summary>
+        public static bool ReceivesPublicly(GameObject go, string message, int argCount)
+        {
+            MethodInfo[] found = go.components.OfType<Behaviour>().Where(b => !b.destroyed)
+                .Select(b => Find(b.GetType(), message, argCount)).Where(m => m != null).ToArray();
+            return found.Length > 0 && found.All(m => m.IsPublic);
+        }
+
         internal static object Call(Behaviour b, string method)
         {
             MethodInfo m = Find(b.GetType(), method, 0);
