@@ -11,7 +11,6 @@ namespace ValnoNor.Controls
 	{
 		public const string MOUSE_DOWN = "MouseDown";
 		public const string MOUSE_UP = "MouseUp";
-		public const string MOUSE_OUT = "MouseOut";
 
 		public delegate void ButtonEventDelegate(SB_Button btn, string eventType);
 		public event ButtonEventDelegate OnButtonEvent;
@@ -49,11 +48,6 @@ namespace ValnoNor.Controls
 		private void OnMouseUp()
 		{
 			Raise(MOUSE_UP);
-		}
-
-		private void OnMouseExit()
-		{
-			Raise(MOUSE_OUT);
 		}
 
 		private void Raise(string eventType)
