@@ -82,6 +82,7 @@ namespace Game.Tests
             GameDataVO[] games = SB_UserProfileManager.instance.CurrentProfile.gameData;
             games[0].hasBeenPlayed = true;
             games[0].skillLevel = 2;
+            games[1].skillLevel = 1;
             SB_UserProfileManager.instance.SaveProfileData(SB_UserProfileManager.instance.CurrentProfile);
             Open("Title");
             Assert.True(Find<SB_Button>("MenuButtons/Button2").isActive);
@@ -97,6 +98,28 @@ namespace Game.Tests
             Wait(1);
             Assert.Equal("MainGame", Scene);
             Assert.Equal(1, Field<int>(Find<MainGameScene>("MainGame"), "_currentLevel"));
+            Assert.Equal(1, ValnoNor.Base.SB_BaseScene.SCENE_CONFIG_OBJECT.GetValue("skillLevel"));
+        }
+
+        [Fact]
+        public void ANewlyUnlockedLevelsPadlockOpensOnceAndLeavesItsButtonOn()
+        {
+            GameDataVO[] games = SB_UserProfileManager.instance.CurrentProfile.gameData;
+            games[0].hasBeenPlayed = true;
+            games[1].skillLevel = 1;
+            games[1].unlockRequired = true;
+            SB_UserProfileManager.instance.SaveProfileData(SB_UserProfileManager.instance.CurrentProfile);
+            Open("Title");
+            Wait(0.1f);
+            Assert.Null(GameObject.Find("Button2/Content/Locked"));
+            Assert.Equal("sticker1_collected", Sprite("Button2/Content/Sticker1/Icon"));
+            Assert.True(Find<SB_Button>("MenuButtons/Button2").isActive);
+
+            MethodInfo unlock = typeof(ValnoNor.Scenes.SB_TitleScene).GetMethod("UnlockButton", BindingFlags.Instance | BindingFlags.NonPublic);
+            unlock.Invoke(Find<ValnoNor.Scenes.SB_TitleScene>("Title"), new object[] { 3, true });
+            Wait(0.6f);
+            Assert.Null(GameObject.Find("Button3/Content/Locked"));
+            Assert.True(Find<SB_Button>("MenuButtons/Button3").isActive);
         }
 
         [Fact]

@@ -142,7 +142,7 @@ namespace ValnoNor.Scenes
 		}
 		
 		private void PrepareGame(int n) {
-			GameDataVO data = SB_UserProfileManager.instance.CurrentProfile.gameData[0];
+			GameDataVO data = SB_UserProfileManager.instance.CurrentProfile.gameData[n - 1];
 			warn ("PrepareGame " + n + ", skillLevel: " + data.skillLevel);
 			KeyValueObject vo = new KeyValueObject ();
 
@@ -349,8 +349,10 @@ namespace ValnoNor.Scenes
 
 		void OnUnlockAnimationCompletedDelegate (tk2dSpriteAnimator spriteAnim, tk2dSpriteAnimationClip clip)
 		{
-			// Runs the unlock again without animation, which destroys the Locked container.
-			UnlockButton (_currentlyUnlocking, false);
+			// The stickers were lit when the unlock began, so only the Locked container (the
+			// padlock's parent) is destroyed, and the button is enabled.
+			GameObject.Destroy (spriteAnim.transform.parent.gameObject);
+			LockButton (_currentlyUnlocking, false);
 			// Detached so this animator's later clips do not call back here.
 			spriteAnim.AnimationCompleted = null;
 			_currentlyUnlocking = -1;
