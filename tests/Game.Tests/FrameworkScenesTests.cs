@@ -111,15 +111,17 @@ namespace Game.Tests
         public void TheHelpSceneShowsOnePageAtATimeWithItsTitle()
         {
             Open("Help");
+            Transform holder = Find("help_holder").transform;
+            holder.localScale = new Vector3(0.5f, 0.5f, 1);
             Tap("next_btn");
             Wait(0.1f);
             Assert.Equal("How to play", Text("text/title"));
-            Transform holder = Find("help_holder").transform;
             Assert.Equal(1, holder.childCount);
             GameObject page = holder.GetChild(0).gameObject;
             Assert.False(page.transform.Find("panel/close_btn").gameObject.activeSelf);
             Assert.True(page.GetComponent<Help>().skipIntro);
             Assert.Equal("Slide1", page.GetComponent<Animator>().stateName);
+            Assert.Equal(0.5f, page.transform.lossyScale.x);
 
             Tap("prev_btn");
             Wait(0.1f);

@@ -86,8 +86,8 @@ namespace ValnoNor.Scenes
             GameObject go = (GameObject)Resources.Load(_prefabName, typeof(GameObject));
             _currentHelp = (GameObject)GameObject.Instantiate(go, helpHolderGameObject.transform.position, Quaternion.identity);
             _currentHelp.transform.parent = helpHolderGameObject.transform;
-            // Copies the holder's scale so the page matches it after being reparented.
-            _currentHelp.transform.localScale = helpHolderGameObject.transform.localScale;
+            // A unit local scale, so the page takes the holder's scale once and matches it.
+            _currentHelp.transform.localScale = new Vector3(1, 1, 1);
 
             GameObject closeButton = _currentHelp.transform.Find("panel/close_btn").gameObject;
             // The scene's own back button replaces the prefab's close button.

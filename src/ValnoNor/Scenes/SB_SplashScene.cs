@@ -24,7 +24,7 @@ namespace ValnoNor.Scenes{
 			SB_SoundManager.instance.PlayMusic("Audio/Music/GruffaloLoop", 0.3f);
 			SB_SoundManager.instance.PlaySound("Audio/SFX/EarlyEveningBirds", 0.5f, BIRD_SONG_CHANNEL, true);
 	
-			_animationStates = new List<string>(new string[]{"Intro", "Outro", "Slide1", "Slide2"});
+			_animationStates = new List<string>(new string[]{"Intro", "Outro", "Slide1", "Slide2", "Slide3"});
 			
 			// The animation states must be filled in before base.Start runs, and the Intro can
 			// only be played after it.
