@@ -467,7 +467,7 @@ public class SB_BaseCarousel : SB_Base
                     }
                     else
                     {
-                        cur_item.targetPos = new Vector3(cur_item.item.transform.position.x - xpos, cur_item.item.transform.position.y, cur_item.item.transform.position.z);
+                        cur_item.targetPos = new Vector3(cur_item.targetPos.x - xpos, cur_item.item.transform.position.y, cur_item.item.transform.position.z);
 
                         if (imediate)
                         {

@@ -77,7 +77,7 @@ public class SB_CarouselDataItem : MonoBehaviour {
 		}else
 		{
 			var stb = this.gameObject.GetComponent<tk2dBaseSprite>();
-			if(item != null)
+			if(item != null && item.GetComponent<tk2dBaseSprite>() != null)
 			{
 				stb = item.GetComponent<tk2dBaseSprite>();
 			}

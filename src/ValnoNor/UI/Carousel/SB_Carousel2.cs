@@ -332,12 +332,12 @@ namespace ValnoNor.UI.Carousel
 
 				if (alignment == AlignmentMode.HORIZONTAL)
 				{
-					pos.x = _contentHolderSize + (item.width / 2);
+					pos.x += _contentHolderSize + (item.width / 2);
 					_contentHolderSize += item.width;
 				}
 				else
 				{
-					pos.y = _contentHolderSize + (item.height / 2);
+					pos.y += _contentHolderSize + (item.height / 2);
 					_contentHolderSize += item.height;
 				}
 
@@ -455,6 +455,25 @@ namespace ValnoNor.UI.Carousel
 
 			// The index is not range-checked here, so List.Insert throws outside 0..Count.
 			_items.Insert(index, item);
+
+			// Joined and scaled as Setup does with its items.
+			SB_CarouselItem2 added = (SB_CarouselItem2)item;
+			added.OnPress		+= HandleCarouselItem;
+			added.OnRelease		+= HandleCarouselItem;
+			added.OnDragging	+= HandleCarouselItem;
+			added.OnOut			+= HandleCarouselItem;
+
+			if (alignment == AlignmentMode.HORIZONTAL)
+			{
+				if (item.height > maxItemSize)
+					SetItemScale(item.gameObject, (maxItemSize / item.height));
+			}
+			else
+			{
+				if (item.width > maxItemSize)
+					SetItemScale(item.gameObject, (maxItemSize / item.width));
+			}
+
 			PositionContentItems();
 		}
 
