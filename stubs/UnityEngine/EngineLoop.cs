@@ -42,6 +42,7 @@ namespace UnityEngine
             public IEnumerator body;
             public float resumeAt;
             public int frame;
+            public string name;
         }
 
         // ---- registration -------------------------------------------------------------------------
@@ -318,13 +319,15 @@ namespace UnityEngine
 
         // ---- coroutines ---------------------------------------------------------------------------
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body, string name = null)
         {
-            Routine r = new Routine { owner = owner, body = body };
+            Routine r = new Routine { owner = owner, body = body, name = name };
             _routines.Add(r);
             Advance(r);
             return new Coroutine();
         }
+
+        internal static void StopRoutines(MonoBehaviour owner, string name) => _routines.RemoveAll(r => r.owner == owner && r.name == name);
 
         static void Advance(Routine r)
         {

@@ -186,7 +186,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartRoutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName) => EngineLoop.StartRoutine(this, (IEnumerator)EngineLoop.Call(this, methodName));
+        public Coroutine StartCoroutine(string methodName) => EngineLoop.StartRoutine(this, (IEnumerator)EngineLoop.Call(this, methodName), methodName);
+
+        /// <summary>Stops this behaviour's coroutines that were started by that method name.</summary>
+        public void StopCoroutine(string methodName) => EngineLoop.StopRoutines(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -68,6 +68,12 @@ namespace Game.Tests
             strip.AddObjectAt(3);
             Assert.True(third.gameObject.activeSelf);
             Assert.Equal(fourth, strip.GetItemAtIndex(4).transform.position.x, 1);
+
+            strip.RemoveItemAt(3);
+            EngineLoop.Step();
+            strip.RemoveItemAt(2);
+            Wait(1);
+            Assert.Equal(fourth - 148, strip.GetItemAtIndex(4).transform.position.x, 1);
         }
 
         [Fact]
@@ -123,6 +129,14 @@ namespace Game.Tests
 
             Drag(items[5].transform.position.x, 50, 40, 0, 4);
             Assert.True(content.position.x > -440f);
+            float caught = content.position.x, x = items[5].transform.position.x;
+            EngineLoop.Press(x, 50);
+            EngineLoop.Step();
+            EngineLoop.Move(x - 30, 50);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Assert.Equal(caught - 30, content.position.x, 1);
+            EngineLoop.Release();
             Wait(3);
             Assert.InRange(content.position.x, -445f, -443f);
 
@@ -135,8 +149,20 @@ namespace Game.Tests
 
             carousel.RemoveObjectAt(0);
             Assert.Equal(-407f, content.position.x, 2);
-            carousel.AddObject(Build.Sprite("more", null, "more"));
+            Assert.Equal(-407f + 42f, items[0].transform.position.x, 2);
+            GameObject more = Build.Sprite("more", null, "more");
+            carousel.AddObject(more);
             Assert.Equal(-444f, content.position.x, 2);
+            float offset = more.transform.position.x - content.position.x;
+            Drag(items[5].transform.position.x, 50, 40, 0, 4);
+            Assert.Equal(offset, more.transform.position.x - content.position.x, 2);
+
+            Wait(3);
+            GameObject withChildSprite = new GameObject("withChildSprite");
+            Build.Sprite("pic", withChildSprite, "pic");
+            carousel.AddObject(withChildSprite);
+            TapAt(withChildSprite.transform.position.x, 50);
+            Assert.Same(withChildSprite, tapped);
         }
 
         [Fact]
@@ -201,6 +227,12 @@ namespace Game.Tests
             strip.AddItemAt(CarouselExample.Item2("new"), 0);
             Assert.Equal(1, first.index);
             Assert.Same(first, strip.GetItemAt(1));
+            GameObject added = strip.GetItemAt(0).gameObject;
+            Assert.Equal(content.position.x + 32f, added.transform.position.x, 2);
+            Wait(0.2f);
+            events.Clear();
+            TapAt(added.transform.position.x, -150);
+            Assert.Equal(new[] { "MouseDown 0", "MouseUp 0" }, events);
             strip.RemoveItemAt(0);
             Assert.Same(first, strip.GetItemAt(-1));
             Assert.Same(strip.Items[strip.Items.Count - 1], strip.GetItemAt(99));
@@ -228,8 +260,10 @@ namespace Game.Tests
             item.ReturnToCarousel();
             Wait(0.2f);
             Assert.Equal(SB_DraggableContentItem.STATE_MOVING_TO_INITIAL_POSITION, State(item));
+            Time.timeScale = 2;
             Wait(0.5f);
             Assert.True(item == null);
+            Time.timeScale = 1;
 
             GameObject other = Build.Sprite("other", null, "other");
             Build.Collider(other, 64, 64);

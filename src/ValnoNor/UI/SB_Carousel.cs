@@ -215,12 +215,14 @@ namespace ValnoNor.UI
 		public void AddObject(GameObject objectReference)
 		{
 			items.Add(objectReference);
+			objectReference.transform.parent = contentObject.transform;
 			UpdateCarouselContent();
 		}
 		
 		public void AddObjectAt(GameObject objectReference, int index)
 		{
 			items.Insert(index, objectReference);
+			objectReference.transform.parent = contentObject.transform;
 			UpdateCarouselContent();
 
 		}
@@ -242,6 +244,7 @@ namespace ValnoNor.UI
 			for(int i=0; i < objectList.Count; i++)
 			{
 				items.Add(objectList[i]);
+				objectList[i].transform.parent = contentObject.transform;
 			}
 			UpdateCarouselContent();
 		}
@@ -365,7 +368,8 @@ namespace ValnoNor.UI
 					prevSize = objectWidth;
 					xpos = _startPosition.x;
 					
-					go.transform.position = _startPosition;
+					// The row is laid out from the content's own x, wherever it sits now.
+					go.transform.position = _startPosition + new Vector3(contentObject.transform.position.x, 0, 0);
 					
 
 					_contentSize = xpos + prevSize;
@@ -541,6 +545,9 @@ namespace ValnoNor.UI
 			// selection null.
 			_selectedItem = null;
 
+			// A press takes the content over from any inertia or spring-back still running.
+			StopCoroutine("UpdateCarouselMovement");
+
 			CheckItemSelected();
 		}
 		
@@ -636,8 +643,14 @@ namespace ValnoNor.UI
 			
 			
 			// Uses a circle whose radius is half the sprite height. An item without its own
-			// tk2dSprite throws here.
-			float radius = _spr.GetBounds().size.y/2;
+			// tk2dSprite uses its tallest child sprite, as the layout does.
+			float height = 0;
+			if(_spr != null) height = _spr.GetBounds().size.y;
+			else foreach(tk2dSprite child in g.GetComponentsInChildren<tk2dSprite>())
+			{
+				if(child.GetBounds().size.y > height) height = child.GetBounds().size.y;
+			}
+			float radius = height/2;
 			Vector3 go = g.transform.position;
 			float xValue = xpos - go.x;
 			float yValue = ypos - go.y;

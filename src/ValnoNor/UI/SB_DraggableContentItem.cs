@@ -223,9 +223,9 @@ namespace ValnoNor.UI
 			
 			float distance = SB_Utils.GetDistance(transform.position, _destinationVector);
 			
-			// The item snaps once it is within 5 units. The speed is fixed, so a step that is too
-			// large can pass over this radius.
-			if(distance < _targetRadius)
+			// The item snaps once it is within 5 units, or within one step, so a long frame cannot
+			// carry it past the destination.
+			if(distance < _targetRadius || distance <= Mathf.Sqrt(_vx * _vx + _vy * _vy) * dlt)
 			{
 				_vx = 0;
 				_vy = 0;
