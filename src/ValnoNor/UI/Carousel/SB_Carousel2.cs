@@ -258,27 +258,33 @@ namespace ValnoNor.UI.Carousel
 			// The loop casts each element to SB_CarouselItem2, so any other ICarouselItem2
 			// implementation throws here.
 			foreach (SB_CarouselItem2 item in _items)
-			{
-				item.OnPress 		+= HandleCarouselItem;
-				item.OnRelease		+= HandleCarouselItem;
-				item.OnDragging		+= HandleCarouselItem;
-				item.OnOut			+= HandleCarouselItem;
-
-				if (alignment == AlignmentMode.HORIZONTAL)
-				{
-					// Only the cross-axis size is capped. An item 160 high with maxItemSize 80
-					// gets scale 0.5 in a horizontal strip.
-					if (item.height > maxItemSize)
-						SetItemScale(item.gameObject, (maxItemSize / item.height));
-				}
-				else
-				{
-					if (item.width > maxItemSize)
-						SetItemScale(item.gameObject, (maxItemSize / item.width));
-				}
-			}
+				JoinItem(item);
 
 			PositionContentItems();
+		}
+
+		/// <summary>
+		/// Subscribes an item to the carousel's handlers and scales it to fit the strip.
+		/// </summary>
+		private void JoinItem(SB_CarouselItem2 item)
+		{
+			item.OnPress 		+= HandleCarouselItem;
+			item.OnRelease		+= HandleCarouselItem;
+			item.OnDragging		+= HandleCarouselItem;
+			item.OnOut			+= HandleCarouselItem;
+
+			if (alignment == AlignmentMode.HORIZONTAL)
+			{
+				// Only the cross-axis size is capped. An item 160 high with maxItemSize 80
+				// gets scale 0.5 in a horizontal strip.
+				if (item.height > maxItemSize)
+					SetItemScale(item.gameObject, (maxItemSize / item.height));
+			}
+			else
+			{
+				if (item.width > maxItemSize)
+					SetItemScale(item.gameObject, (maxItemSize / item.width));
+			}
 		}
 
 		/// <summary>
@@ -457,22 +463,7 @@ namespace ValnoNor.UI.Carousel
 			_items.Insert(index, item);
 
 			// Joined and scaled as Setup does with its items.
-			SB_CarouselItem2 added = (SB_CarouselItem2)item;
-			added.OnPress		+= HandleCarouselItem;
-			added.OnRelease		+= HandleCarouselItem;
-			added.OnDragging	+= HandleCarouselItem;
-			added.OnOut			+= HandleCarouselItem;
-
-			if (alignment == AlignmentMode.HORIZONTAL)
-			{
-				if (item.height > maxItemSize)
-					SetItemScale(item.gameObject, (maxItemSize / item.height));
-			}
-			else
-			{
-				if (item.width > maxItemSize)
-					SetItemScale(item.gameObject, (maxItemSize / item.width));
-			}
+			JoinItem((SB_CarouselItem2)item);
 
 			PositionContentItems();
 		}
