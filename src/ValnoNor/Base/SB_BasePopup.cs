@@ -40,14 +40,6 @@ namespace ValnoNor.Base
 			}
 		}
 
-		public void PlayOutro(string anim = "Outro")
-		{
-			_outroAnimation = anim;
-			ButtonsEnabled(false);
-			SetState(STATE_OUTRO);
-			_animationController.PlayAnimation(anim);
-		}
-
 		public override void OutroComplete()
 		{
 			base.OutroComplete();

@@ -165,10 +165,7 @@ namespace ValnoNor.Base
 		{
 			SCENE_CONFIG_OBJECT = config;
 			_nextSceneToLoad = sceneName;
-			_outroAnimation = anim;
-			ButtonsEnabled(false);
-			SetState(STATE_OUTRO);
-			_animationController.PlayAnimation(anim);
+			PlayOutro(anim);
 		}
 
 		protected virtual void StartLoadingNextScene()

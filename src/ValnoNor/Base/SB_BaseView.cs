@@ -70,6 +70,17 @@ namespace ValnoNor.Base
 			}
 		}
 
+		/// <summary>
+		/// Buttons off and the Outro playing; its end calls OutroComplete.
+		/// </summary>
+		public void PlayOutro(string anim = "Outro")
+		{
+			_outroAnimation = anim;
+			ButtonsEnabled(false);
+			SetState(STATE_OUTRO);
+			_animationController.PlayAnimation(anim);
+		}
+
 		public virtual void IntroComplete()
 		{
 			ButtonsEnabled(true);
