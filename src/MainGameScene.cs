@@ -112,8 +112,6 @@ public class MainGameScene : SB_GameScene
     private float _idleCounter = 10f;
     private float _idleMax = 10f;
     
-    private static Dictionary<string, int> br;
-    
     private float _gruffaloStart, _gruffaloEnd;
     private float _mouseStart, _mouseEnd;
     

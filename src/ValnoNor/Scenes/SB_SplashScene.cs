@@ -18,8 +18,6 @@ namespace ValnoNor.Scenes{
 		private const int BIRD_SONG_CHANNEL = 7;
 		
 		private int _currentSlide;
-		private static Dictionary<string, int> ds;
-		private static Dictionary<string, int> dt;
 		protected override void Start(){
 			SB_SoundManager.instance.PlayMusic("Audio/Music/GruffaloLoop", 0.3f);
 			SB_SoundManager.instance.PlaySound("Audio/SFX/EarlyEveningBirds", 0.5f, BIRD_SONG_CHANNEL, true);
