@@ -173,10 +173,10 @@ namespace ValnoNor.Popups
 			
 			// Random.Range(int, int) excludes its maximum, so with Count as the bound the index
 			// is 0..4.
-			int rando = (int)UnityEngine.Random.Range(0, numbers.Count);
+			int rando = UnityEngine.Random.Range(0, numbers.Count);
 			_sum = (int)numbers[rando];
 			// The integer Range also excludes 9, so _num2 is 2..8.
-			_num2 = (int)UnityEngine.Random.Range(2, 9);
+			_num2 = UnityEngine.Random.Range(2, 9);
 			// The dividend is built as divisor times answer, so the division is always exact. For
 			// example, 7 * 8 = 56 gives 56 / 7 = 8.
 			_num1 = _num2 * _sum;

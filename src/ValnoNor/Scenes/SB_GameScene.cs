@@ -103,7 +103,7 @@ namespace ValnoNor.Scenes
             // Split always yields at least one element, so an empty attribute still gives a
             // one-element array that stays 0; e.g. "" gives {0}, while "3,7" gives {3,7}.
             string[] sd = str.Split(',');
-            _stickerIDs = new int[(sd).Length];
+            _stickerIDs = new int[sd.Length];
             // Guards int.Parse against the single empty entry produced by an empty attribute.
             if (str.Length > 0)
             {

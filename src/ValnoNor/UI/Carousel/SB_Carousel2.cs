@@ -104,7 +104,7 @@ namespace ValnoNor.UI.Carousel
 		/// </summary>
 		private void SetupCollider()
 		{
-			_collider = transform.GetComponent<BoxCollider2D>() as BoxCollider2D;
+			_collider = transform.GetComponent<BoxCollider2D>();
 
 			if (_collider == null)
 				_collider = transform.gameObject.AddComponent<BoxCollider2D>();

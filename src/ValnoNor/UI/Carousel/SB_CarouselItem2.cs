@@ -86,7 +86,7 @@ namespace ValnoNor.UI.Carousel
 
 		protected virtual void Awake()
 		{
-			_tk2dSprite = GetComponent<tk2dSprite>() as tk2dSprite;
+			_tk2dSprite = GetComponent<tk2dSprite>();
 			// Runs with an empty name, so no sprite is set yet and only the sorting order is
 			// applied until the carousel calls Init.
 			Init(_spriteName, _sortingOrder, 0);
@@ -131,7 +131,7 @@ namespace ValnoNor.UI.Carousel
 
 		private void SetupCollider()
 		{
-			_collider = transform.GetComponent<BoxCollider2D>() as BoxCollider2D;
+			_collider = transform.GetComponent<BoxCollider2D>();
 
 			if (_collider != null) return;
 
