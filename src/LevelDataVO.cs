@@ -46,9 +46,8 @@ public class LevelDataVO
 	
 	public override string ToString ()
 	{
-		string returnString =  "treeTypes: " + treeTypes + ", totalDist: " + totalDist + ", sticker1Target: " + 
-		sticker1Target + ", sticker2Target: " + sticker2Target + ", sticker13arget: "+ sticker3Target;;
-		return returnString;
+		return "treeTypes: " + treeTypes + ", totalDist: " + totalDist + ", sticker1Target: " + 
+		sticker1Target + ", sticker2Target: " + sticker2Target + ", sticker3Target: "+ sticker3Target;
 		
 	}
 }

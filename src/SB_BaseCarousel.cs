@@ -189,9 +189,8 @@ public class SB_BaseCarousel : SB_Base
 
             tk2dBaseSprite tmpSprite = ClipBg.GetComponent<tk2dBaseSprite>();
 
-            // Dividing by 1 leaves the full untrimmed height, so this is the sprite's y minus its
-            // whole height.
-            float bottom = ClipBg.transform.position.y - tmpSprite.GetUntrimmedBounds().size.y / 1;
+            // The bottom is the sprite's y minus its whole untrimmed height.
+            float bottom = ClipBg.transform.position.y - tmpSprite.GetUntrimmedBounds().size.y;
             citem.item.transform.position = new Vector3(citem.item.transform.position.x, bottom+ypos, citem.item.transform.position.z);
             citem.targetPos = citem.item.transform.position;
         }
@@ -695,10 +694,6 @@ public class SB_BaseCarousel : SB_Base
             //check if resizing
             if (_resizing)
             {
-                // This local is written but never read; only the _resizing field decides whether
-                // the resize pass continues next frame.
-                bool resizing = false;
-
                 // Cleared first and set again by any item or the layer that has not yet reached
                 // its target. Once every item has arrived, the content layer starts moving on the
                 // next frames.
@@ -723,7 +718,6 @@ public class SB_BaseCarousel : SB_Base
                             }
                             else
                             {
-                                resizing = true;
                                 _resizing = true;
                             }
                         }
@@ -737,7 +731,6 @@ public class SB_BaseCarousel : SB_Base
                             }
                             else
                             {
-                                resizing = true;
                                 _resizing = true;
                             }
                         }
@@ -751,8 +744,6 @@ public class SB_BaseCarousel : SB_Base
                     if (_contentLayer.transform.position != _targetPos)
                     {
 
-                        float cacheDist = 0;
-
                         if (alignment == AlignmentMode.HORIZONTAL)
                         {
                             if (_targetPos.x > _contentLayer.transform.position.x)
@@ -760,11 +751,7 @@ public class SB_BaseCarousel : SB_Base
                                 //content layer position
                                 _contentLayer.transform.position = new Vector3(_contentLayer.transform.position.x + (Time.deltaTime * _snapSpeed), _contentLayer.transform.position.y, _contentLayer.transform.position.z);
 
-                                resizing = true;
                                 _resizing = true;
-
-                                // cacheDist is computed but not used by anything shown.
-                                cacheDist = -(Time.deltaTime * _snapSpeed);
 
                                 if (_targetPos.x < _contentLayer.transform.position.x)
                                 {
@@ -779,10 +766,7 @@ public class SB_BaseCarousel : SB_Base
                                 //content layer position
                                 _contentLayer.transform.position = new Vector3(_contentLayer.transform.position.x - (Time.deltaTime * _snapSpeed), _contentLayer.transform.position.y, _contentLayer.transform.position.z);
 
-                                resizing = true;
                                 _resizing = true;
-
-                                cacheDist = (Time.deltaTime * _snapSpeed);
 
                                 if (_targetPos.x > _contentLayer.transform.position.x)
                                 {
@@ -845,8 +829,7 @@ public class SB_BaseCarousel : SB_Base
                                     // fling after release.
                                     Vector3 lastPos = (Vector3)_lastDrags[_lastDrags.Count - 1];
 
-                                    float tmp2 = tPos.x - lastPos.x;
-                                    _scrollSpeed = tmp2;
+                                    _scrollSpeed = tPos.x - lastPos.x;
                                 }
                             }
 

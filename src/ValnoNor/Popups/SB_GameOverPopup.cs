@@ -243,16 +243,13 @@ namespace ValnoNor.Popups
 
 		private IEnumerator ScoreCountFinished ()
 		{
-			// This simplifies to _existingStickers.
-			int newStkrs = _newStickers - (_newStickers - _existingStickers);
-
 			// Stickers are revealed 0.25 s apart, in order 1, 2, 3.
 			yield return new WaitForSeconds(0.25f);
-			SetupStickerItem(1, _existingStickers > 0, 0 >= newStkrs && _newStickers > 0);
+			SetupStickerItem(1, _existingStickers > 0, 0 >= _existingStickers && _newStickers > 0);
 			yield return new WaitForSeconds(0.25f);
-			SetupStickerItem(2, _existingStickers > 1, 1 >= newStkrs && _newStickers > 1);
+			SetupStickerItem(2, _existingStickers > 1, 1 >= _existingStickers && _newStickers > 1);
 			yield return new WaitForSeconds(0.25f);
-			SetupStickerItem(3, _existingStickers > 2, 2 >= newStkrs && _newStickers > 2);
+			SetupStickerItem(3, _existingStickers > 2, 2 >= _existingStickers && _newStickers > 2);
 		}
 
 		protected override void OnDestroy ()

@@ -196,9 +196,7 @@ namespace ValnoNor.UI
 		private Vector3 GetCurrentMousePos()
 		{
 			Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector3 p = new Vector3( pos.x, pos.y, 0 );
-			
-			return p;
+			return new Vector3( pos.x, pos.y, 0 );
 		}
 		
 		protected override void  Update ()

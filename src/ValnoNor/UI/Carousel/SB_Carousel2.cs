@@ -486,7 +486,6 @@ namespace ValnoNor.UI.Carousel
 		private void UpdateDraggingCarousel()
 		{
 			var	m		= GetCurrentMouseVector();
-			var dist	= ValnoNor.Utils.SB_Utils.GetDistance((Vector2)_mouseDownAtPos, (Vector2)m);
 			var pos		= _contentHolder.transform.position;
 
 			if (alignment == AlignmentMode.HORIZONTAL)
