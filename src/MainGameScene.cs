@@ -234,7 +234,7 @@ public class MainGameScene : SB_GameScene
         
         // setup gameVO
         _gameXML = SB_Globals.CONFIG_XML.GetNode("config/games/game", "id", GameConfig.GAME_IDS[_currentLevel].ToString());
-        _gameHelpPopupVO = new SB_PopupVO(4, "Games/MainGame/MainGame_GameHelp_Prefab", string.Empty, string.Empty, null);
+        _gameHelpPopupVO = new SB_PopupVO(SB_Globals.POPUP_HELP, "Games/MainGame/MainGame_GameHelp_Prefab", string.Empty, string.Empty, null);
 
 		base.Start();
 
@@ -419,8 +419,8 @@ public class MainGameScene : SB_GameScene
 			}
 			
 			
-			SB_PopupVO popupVO = new SB_PopupVO(9, "Prefabs/Factsheet_Popup_Prefab", string.Empty, string.Empty, config);
-			 ShowPopup(9, popupVO);
+			SB_PopupVO popupVO = new SB_PopupVO(SB_PopupVO.TYPE_FACTSHEET, "Prefabs/Factsheet_Popup_Prefab", string.Empty, string.Empty, config);
+			 ShowPopup(SB_PopupVO.TYPE_FACTSHEET, popupVO);
 		}
 		
 		// The level voice is held back when a popup is open or after a replay, so it does not talk
