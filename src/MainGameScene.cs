@@ -522,7 +522,7 @@ public class MainGameScene : SB_GameScene
         }
         
         // Trees
-        float h1 = -_screenHeight / 2f + GRUFFALO_READY;
+        float h1 = -_screenHeight / 2f + 60f;
         
         // Five tree heights from front to back; only the first two rows (indices 0 and 1) can be
         // cut.
@@ -530,7 +530,7 @@ public class MainGameScene : SB_GameScene
         _treeYs.Add(h1 + 15f);
         _treeYs.Add(h1 + 30f);
         _treeYs.Add(h1 + 45f);
-        _treeYs.Add(h1 + GRUFFALO_READY);
+        _treeYs.Add(h1 + 60f);
         
         ResetTreeYs();
         
@@ -863,7 +863,7 @@ public class MainGameScene : SB_GameScene
             {
                 // A tree is dropped only once fully past the left edge plus 60, and it is taken
                 // off all three lists before being destroyed so no list keeps a dead object.
-                if(tree.transform.position.x < -(_screenWidth / 2f + GRUFFALO_READY))
+                if(tree.transform.position.x < -(_screenWidth / 2f + 60f))
                 {
                     _trees.Remove(tree);
                     _uncutTrees.Remove(tree);
@@ -1031,7 +1031,7 @@ public class MainGameScene : SB_GameScene
                 {
                     // The Gruffalo walks at 60 units per second, so its 120 unit walk from start
                     // to ready takes 2 seconds.
-                    float gwalk = Time.deltaTime * GRUFFALO_READY;
+                    float gwalk = Time.deltaTime * 60f;
                     _gruffalo.transform.position = new Vector3(_gruffalo.transform.position.x + gwalk, _gruffalo.transform.position.y, _gruffalo.transform.position.z);
                     
                     if(_gruffalo.transform.position.x > _gruffaloEnd)
