@@ -150,15 +150,14 @@ public class SB_BaseCarousel : SB_Base
         Vector3 tpos = boundsObj.transform.position;
         Vector3 tscale = new Vector3(boundsObj.transform.localScale.x, boundsObj.transform.localScale.y);
 
-        // The name says half width, but the value used is the full ScreenExtents width.
-        float halfScreenWidthInWorldUnits = tk2dCamera.Instance.ScreenExtents.width;
+        float screenWidthInWorldUnits = tk2dCamera.Instance.ScreenExtents.width;
 
         if (useOffsetX)
         {
             float xmin = offsetXLeft;
-            float xmax = halfScreenWidthInWorldUnits - offsetXRight;
+            float xmax = screenWidthInWorldUnits - offsetXRight;
             float width = xmax - xmin;
-            tpos = new Vector3(xmin + width / 2 - halfScreenWidthInWorldUnits / 2, tpos.y, tpos.z);
+            tpos = new Vector3(xmin + width / 2 - screenWidthInWorldUnits / 2, tpos.y, tpos.z);
             tscale = new Vector3(width, tscale.y, tscale.z);
         }
         if (useOffsetY)
@@ -207,14 +206,14 @@ public class SB_BaseCarousel : SB_Base
         Vector3 tpos = boundsObj.transform.position;
         Vector3 tscale = new Vector3(boundsObj.transform.localScale.x, boundsObj.transform.localScale.y);
 
-        float halfScreenWidthInWorldUnits = tk2dCamera.Instance.ScreenExtents.width;
+        float screenWidthInWorldUnits = tk2dCamera.Instance.ScreenExtents.width;
 
         if (useOffsetX)
         {
             float xmin = offsetXLeft;
-            float xmax = halfScreenWidthInWorldUnits - offsetXRight;
+            float xmax = screenWidthInWorldUnits - offsetXRight;
             float width = xmax - xmin;
-            tpos = new Vector3(xmin + width / 2 - halfScreenWidthInWorldUnits / 2, tpos.y, tpos.z);
+            tpos = new Vector3(xmin + width / 2 - screenWidthInWorldUnits / 2, tpos.y, tpos.z);
             tscale = new Vector3(width, tscale.y, tscale.z);
         }
 
@@ -911,16 +910,16 @@ public class SB_BaseCarousel : SB_Base
                 //move items
                 if (_scrollSpeed != 0)
                 {
-                    // Despite its name this holds the content layer's x. Scrolling left of
-                    // bounds.min.x or past the far end clamps the layer to the edge and reverses
-                    // speed scaled by _bounce, so with _bounce 0.2 a speed of 30 becomes -6.
-                    float yPos = _contentLayer.transform.position.x;
-                    if (yPos + _scrollSpeed > bounds.min.x)
+                    // Scrolling left of bounds.min.x or past the far end clamps the layer to the
+                    // edge and reverses speed scaled by _bounce, so with _bounce 0.2 a speed of 30
+                    // becomes -6.
+                    float xPos = _contentLayer.transform.position.x;
+                    if (xPos + _scrollSpeed > bounds.min.x)
                     {
                         _scrollSpeed = _scrollSpeed * -_bounce;
                         _contentLayer.transform.position = new Vector3(bounds.min.x, _contentLayer.transform.position.y, _contentLayer.transform.position.z);
                     }
-                    else if (yPos + _scrollSpeed < 0 - _carouselMax + bounds.max.x)
+                    else if (xPos + _scrollSpeed < 0 - _carouselMax + bounds.max.x)
                     {
                         _scrollSpeed = _scrollSpeed * -_bounce;
                         _contentLayer.transform.position = new Vector3(0 - _carouselMax + bounds.max.x, _contentLayer.transform.position.y, _contentLayer.transform.position.z);

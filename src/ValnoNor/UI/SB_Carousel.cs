@@ -164,11 +164,11 @@ namespace ValnoNor.UI
 		/// Destroys the old items before it takes the new list, so a caller must not pass in the
 		/// same list it passed last time, or the objects it holds are destroyed.
 		/// </summary>
-		public  void Setup (List<GameObject> itemss)
+		public  void Setup (List<GameObject> newItems)
 		{
 			ClearList();
 
-			items = itemss;
+			items = newItems;
 			
 			foreach(GameObject go in items)
 			{
@@ -353,12 +353,12 @@ namespace ValnoNor.UI
 					float objectWidth = GetObjectWidth(go)/2;
 
 					
-					Vector3 _startPosition = go.transform.position;
+					Vector3 itemPosition = go.transform.position;
 					
-					_startPosition.z = contentObject.transform.position.z;
-					_startPosition.y = contentObject.transform.position.y;
+					itemPosition.z = contentObject.transform.position.z;
+					itemPosition.y = contentObject.transform.position.y;
 
-					_startPosition.x = xpos + prevSize + objectWidth + item_spacing;
+					itemPosition.x = xpos + prevSize + objectWidth + item_spacing;
 
 					if(firstItemSize < 0)
 					{
@@ -366,10 +366,10 @@ namespace ValnoNor.UI
 					}
 
 					prevSize = objectWidth;
-					xpos = _startPosition.x;
+					xpos = itemPosition.x;
 					
 					// The row is laid out from the content's own x, wherever it sits now.
-					go.transform.position = _startPosition + new Vector3(contentObject.transform.position.x, 0, 0);
+					go.transform.position = itemPosition + new Vector3(contentObject.transform.position.x, 0, 0);
 					
 
 					_contentSize = xpos + prevSize;
@@ -497,18 +497,18 @@ namespace ValnoNor.UI
 					return 0;
 				}
 				
-				float heightChild = 0;
+				float widthChild = 0;
 				
 				for(int i=0; i < children.Length; i++)
 				{
 					tk2dSprite child = children[i];
-					if(child.GetBounds().size.x > heightChild)
+					if(child.GetBounds().size.x > widthChild)
 					{
-						heightChild = child.GetBounds().size.x;
+						widthChild = child.GetBounds().size.x;
 					}
 				}
 				
-				w = heightChild;
+				w = widthChild;
 			}
 			else
 			{
@@ -651,9 +651,9 @@ namespace ValnoNor.UI
 				if(child.GetBounds().size.y > height) height = child.GetBounds().size.y;
 			}
 			float radius = height/2;
-			Vector3 go = g.transform.position;
-			float xValue = xpos - go.x;
-			float yValue = ypos - go.y;
+			Vector3 position = g.transform.position;
+			float xValue = xpos - position.x;
+			float yValue = ypos - position.y;
 			
 
 			float dist = Mathf.Sqrt( (xValue*xValue) + (yValue*yValue) );

@@ -284,9 +284,9 @@ namespace ValnoNor.UI
 				return false;
 			}
 			
-			Vector3 go = transform.position;
-			float xValue = xpos - go.x;
-			float yValue = ypos - go.y;
+			Vector3 position = transform.position;
+			float xValue = xpos - position.x;
+			float yValue = ypos - position.y;
 			
 			float dist = Mathf.Sqrt( xValue*xValue + yValue*yValue );
 			
