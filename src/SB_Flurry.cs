@@ -11,12 +11,12 @@ public class SB_Flurry : MonoBehaviour
 
     // Android
     private const string FLURRY_API_ANDROID_GOOGLE = "YOUR_FLURRY_ANDROID_GOOGLE_API_KEY";
-    /// <summary>
-    /// The iOS key is declared but every call in this class goes through FlurryAndroid.
-    /// </summary>
     private const string FLURRY_API_ANDROID_AMAZON = "YOUR_FLURRY_ANDROID_AMAZON_API_KEY";
 
     // iOS
+    /// <summary>
+    /// The iOS key is declared but every call in this class goes through FlurryAndroid.
+    /// </summary>
     private const string FLURRY_API_IOS = "YOUR_FLURRY_IOS_API_KEY";
 
     #endregion
